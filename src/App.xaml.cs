@@ -61,9 +61,9 @@ namespace slMap
             try
             {
                 string errorMsg = e.ExceptionObject.Message + e.ExceptionObject.StackTrace;
-                // Double quotes become single quotes and CRLF becomes a literal \n so the text
-                // cannot end or break the JavaScript string literal passed to Eval.
-                errorMsg = errorMsg.Replace('"', '\'').Replace("\r\n", @"\n");
+                // Double quotes become single quotes and each line break becomes a literal \n so
+                // the text cannot end or break the JavaScript string literal passed to Eval.
+                errorMsg = errorMsg.Replace('"', '\'').Replace(Environment.NewLine, @"\n");
 
                 // Any failure here, such as scripting being unavailable to the page, is swallowed
                 // so error reporting cannot raise a second unhandled exception.
