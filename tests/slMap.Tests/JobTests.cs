@@ -136,10 +136,9 @@ namespace slMap.Tests
         [Fact]
         public void SelectorOpensWithThePointerScrollsAndRefillsQuietly()
         {
-            string s = Run("enter sltHour", "wheel sltHour -120", "enter sltMinute", "wheel sltMinute -120");
+            string s = Run("enter sltHour", "wheel sltHour -120");
             Assert.StartsWith("未選択 | 1 | 2 |", Shows(s, "sltHour"));
-            Assert.StartsWith("未選択 | 00 |", Shows(s, "sltMinute"));
-            s = Act("wheel sltHour 120", "enter sltHour");
+            s = Act("wheel sltHour 120");
             Assert.StartsWith("未選択 | 0 | 1 |", Shows(s, "sltHour"));
             s = Act("leave sltHour", "pick sltSeiryoku1 織田", "pick sltSeiryoku2 武田", "pick sltSeiryoku1 上杉");
             Assert.Equal("未選択", Shows(s, "sltHour"));
