@@ -93,7 +93,7 @@ namespace slMap {
         	set {
                 this.strDefXMLKey = value;
                 if (value.Length == 0){
-                    this.lstSelect.Items.Clear();
+                    this.lstSelect.ItemsSource = null;
                     }
                     else{
                     this.SetSelectItems(this.strXMLName);

@@ -2,6 +2,7 @@
 // views use.
 using System.Collections;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows.Automation;
 using System.Windows.Automation.Peers;
@@ -20,6 +21,21 @@ namespace System.Windows.Controls
         public UIElement Child { get; set; }
     }
 
+    /// <summary>Read-only while the list's ItemsSource is set.</summary>
+    public class ItemCollection : Collection<object>
+    {
+        internal bool bound;
+
+        protected override void ClearItems()
+        {
+            if (bound)
+            {
+                throw new InvalidOperationException("Operation not supported on read-only collection.");
+            }
+            base.ClearItems();
+        }
+    }
+
     public class SelectionChangedEventArgs : RoutedEventArgs { }
     public delegate void SelectionChangedEventHandler(object sender, SelectionChangedEventArgs e);
 
@@ -32,7 +48,7 @@ namespace System.Windows.Controls
         int index = -1;
         IEnumerable source;
 
-        public List<object> Items { get; } = new List<object>();
+        public ItemCollection Items { get; } = new ItemCollection();
         public string DisplayMemberPath { get; set; }
         public event SelectionChangedEventHandler SelectionChanged;
 
@@ -42,11 +58,13 @@ namespace System.Windows.Controls
             set
             {
                 source = value;
+                Items.bound = false;
                 Items.Clear();
-                if (value != null)
+                foreach (object item in value ?? new object[0])
                 {
-                    Items.AddRange(value.Cast<object>());
+                    Items.Add(item);
                 }
+                Items.bound = value != null;
                 top = 0;
                 SelectedIndex = -1;
             }

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
+using System.Windows;
 using slMap.Host;
 using Xunit;
 
@@ -140,6 +141,8 @@ namespace slMap.Tests
             Assert.StartsWith("未選択 | 1 | 2 |", Shows(s, "sltHour"));
             s = Act("wheel sltHour 120");
             Assert.StartsWith("未選択 | 0 | 1 |", Shows(s, "sltHour"));
+            ((ItemSelectan)((MainPage)Application.Current.RootVisual).FindName("sltHour")).XMLKey = "";
+            Assert.Equal("未選択 | ", Shows(Program.Show(), "sltHour"));
             s = Act("leave sltHour", "pick sltSeiryoku1 織田", "pick sltSeiryoku2 武田", "pick sltSeiryoku1 上杉");
             Assert.Equal("未選択", Shows(s, "sltHour"));
             Assert.Equal("上杉", Shows(s, "sltSeiryoku1"));
