@@ -53,7 +53,7 @@ namespace slMap {
         /// <summary>
         /// The stack panel and the list are this much wider than the box.
         /// </summary>
-        private static double SELECTAN_WIDTH_OFFSET = (double)(20);
+        private static double SELECTAN_WIDTH_OFFSET = 20;
         public double width
         {
         	get { return base.Width; }
@@ -80,7 +80,7 @@ namespace slMap {
             }
         }
 
-        private double dblDefListHeight = (double)(160);
+        private double dblDefListHeight = 160;
 
         private String strDefXMLKey = "";
         /// <summary>
