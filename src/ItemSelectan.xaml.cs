@@ -132,8 +132,8 @@ namespace slMap {
         /// </summary>
         public void SetSelectItems(String strXMLFileName, String strXMLKey)
         {
-            System.Xml.Linq.XElement xmlDocment = System.Xml.Linq.XElement.Load(strXMLFileName);
-            var xmlRecords = from xmlData in xmlDocment.Elements(strXMLKey)
+            System.Xml.Linq.XElement xmlDocument = System.Xml.Linq.XElement.Load(strXMLFileName);
+            var xmlRecords = from xmlData in xmlDocument.Elements(strXMLKey)
                              select xmlData;
 
             List<clsItems> colItems = new List<clsItems>();
@@ -166,8 +166,8 @@ namespace slMap {
             // shows even if the load throws.
             this.Text = this.strDefText;
 
-            System.Xml.Linq.XElement xmlDocment = System.Xml.Linq.XElement.Load(strXMLFileName);
-            var xmlRecords = from xmlData in xmlDocment.Elements(strXMLKey)
+            System.Xml.Linq.XElement xmlDocument = System.Xml.Linq.XElement.Load(strXMLFileName);
+            var xmlRecords = from xmlData in xmlDocument.Elements(strXMLKey)
                              where !strIgnores.Contains(xmlData.Attribute("value").Value)
                              select xmlData;
 
