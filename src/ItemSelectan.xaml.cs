@@ -244,14 +244,14 @@ namespace slMap {
     /// </summary>
     public class clsItems {
 
-        private String Text;
+        private String strText;
         public clsItems(String strInit) {
-            Text = strInit;
+            strText = strInit;
         }
 
         public String text {
-            get { return Text; }
-            set { Text = value; }
+            get { return strText; }
+            set { strText = value; }
         }
     }
 }
