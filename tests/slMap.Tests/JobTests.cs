@@ -9,7 +9,7 @@ using Xunit;
 namespace slMap.Tests
 {
     /// <summary>
-    /// One test a job of shared/jobs.md, driven as the host drives the app. One class, so the
+    /// One test a job that the app offers, driven as the host drives the app. One class, so the
     /// tests share the stand-in's state one at a time.
     /// </summary>
     public class JobTests
